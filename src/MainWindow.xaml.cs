@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media;
 using System.Runtime.InteropServices;
 using System.Windows.Threading;
 
@@ -42,7 +43,12 @@ namespace Solredex.CC.MainWindowContorl
             if (!GetCursorPos(out pt))
                 return;
 
-            if (pt.x >= this.Left && pt.x <= this.Left + ActualWidth && pt.y >= this.Top && pt.y <= this.Top + ActualHeight)
+            // GetCursorPos gives physical pixels; Left, Top and the sizes are device-independent units.
+            DpiScale dpi = VisualTreeHelper.GetDpi(this);
+            double x = pt.x / dpi.DpiScaleX;
+            double y = pt.y / dpi.DpiScaleY;
+
+            if (x >= this.Left && x <= this.Left + ActualWidth && y >= this.Top && y <= this.Top + ActualHeight)
                 ShowWindow();
             else
                 HideWindow();
