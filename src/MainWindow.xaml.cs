@@ -17,7 +17,7 @@ namespace Solredex.CC.MainWindowContorl
         private const int AUTOHIDETIME = 50;
 
         private Location _Location;
-        private bool _IsHidded = false;
+        private bool _IsHidden = false;
         private DispatcherTimer _AutoHideTimer;
 
         public BaseMainWindow()
@@ -57,7 +57,7 @@ namespace Solredex.CC.MainWindowContorl
 
         protected override void OnLocationChanged(EventArgs e)
         {
-            if (!_IsHidded)
+            if (!_IsHidden)
             {
                 if (this.Top <= 0 && this.Left <= 0)
                     _Location = Location.LeftTop;
@@ -84,50 +84,50 @@ namespace Solredex.CC.MainWindowContorl
 
         private void ShowWindow()
         {
-            if (_IsHidded)
+            if (_IsHidden)
             {
                 switch (_Location)
                 {
                     case Location.Top:
                         this.Top = 0;
-                        this._IsHidded = false;
+                        this._IsHidden = false;
                         this.UpdateLayout();
                         break;
                     case Location.LeftTop:
                         this.Top = 0;
                         this.Left = 0;
-                        this._IsHidded = false;
+                        this._IsHidden = false;
                         this.UpdateLayout();
                         break;
                     case Location.RightTop:
                         this.Left = SystemParameters.WorkArea.Width - this.ActualWidth;
                         this.Top = 0;
-                        this._IsHidded = false;
+                        this._IsHidden = false;
                         this.UpdateLayout();
                         break;
                     case Location.Left:
                         this.Left = 0;
-                        this._IsHidded = false;
+                        this._IsHidden = false;
                         this.UpdateLayout();
                         break;
                     case Location.Right:
                         this.Left = SystemParameters.WorkArea.Width - this.ActualWidth;
-                        this._IsHidded = false;
+                        this._IsHidden = false;
                         this.UpdateLayout();
                         break;
                     case Location.Bottom:
                         this.Top = SystemParameters.WorkArea.Height - this.ActualHeight;
-                        this._IsHidded = false;
+                        this._IsHidden = false;
                         this.UpdateLayout();
                         break;
                     case Location.LeftBottom:
                         this.Left = 0;
-                        this._IsHidded = false;
+                        this._IsHidden = false;
                         this.UpdateLayout();
                         break;
                     case Location.RightBottom:
                         this.Left = SystemParameters.WorkArea.Width - this.ActualWidth;
-                        this._IsHidded = false;
+                        this._IsHidden = false;
                         this.UpdateLayout();
                         break;
                 }
@@ -136,46 +136,46 @@ namespace Solredex.CC.MainWindowContorl
 
         private void HideWindow()
         {
-            if (!_IsHidded)
+            if (!_IsHidden)
             {
                 switch (_Location)
                 {
                     case Location.Top:
                         this.Top = BORDER - this.ActualHeight;
-                        this._IsHidded = true;
+                        this._IsHidden = true;
                         break;
                     case Location.LeftTop:
                         this.Top = BORDER - this.ActualHeight;
                         this.Left = 0;
-                        this._IsHidded = true;
+                        this._IsHidden = true;
                         break;
                     case Location.RightTop:
                         this.Left = SystemParameters.WorkArea.Width - this.ActualWidth;
                         this.Top = BORDER - this.ActualHeight;
-                        this._IsHidded = true;
+                        this._IsHidden = true;
                         break;
                     case Location.Left:
                         this.Left = BORDER - this.ActualWidth;
-                        this._IsHidded = true;
+                        this._IsHidden = true;
                         break;
                     case Location.Right:
                         this.Left = SystemParameters.WorkArea.Width - BORDER;
-                        this._IsHidded = true;
+                        this._IsHidden = true;
                         _AutoHideTimer.Start();
                         break;
                     case Location.Bottom:
                         this.Top = SystemParameters.WorkArea.Height - BORDER;
-                        this._IsHidded = true;
+                        this._IsHidden = true;
                         break;
                     case Location.LeftBottom:
                         this.Left = BORDER - this.ActualWidth;
                         this.Top = SystemParameters.WorkArea.Height - this.ActualHeight;
-                        this._IsHidded = true;
+                        this._IsHidden = true;
                         break;
                     case Location.RightBottom:
                         this.Left = SystemParameters.WorkArea.Width - BORDER;
                         this.Top = SystemParameters.WorkArea.Height - this.ActualHeight;
-                        this._IsHidded = true;
+                        this._IsHidden = true;
                         break;
                 }
             }
