@@ -22,10 +22,10 @@ namespace Solredex.CC.MainWindowContorl
 
         public BaseMainWindow()
         {
-            this.MouseDown += new MouseButtonEventHandler(BaseMainWindow_MouseDown);
+            this.MouseDown += BaseMainWindow_MouseDown;
             _AutoHideTimer = new DispatcherTimer();
             _AutoHideTimer.Interval = TimeSpan.FromMilliseconds(AUTOHIDETIME);
-            _AutoHideTimer.Tick += new EventHandler(AutoHideTimer_Tick);
+            _AutoHideTimer.Tick += AutoHideTimer_Tick;
             _AutoHideTimer.Start();
         }
 
